@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using com.aldalin.brasalor.Commons.Helpers.CommonObjects;
 using com.aldalin.brasalor.Commons.Helpers.Objects;
 using com.aldalin.brasalor.CryptoCore.Helpers.Extensions;
@@ -32,11 +33,11 @@ namespace com.aldalin.brasalor.CryptoCore.Helpers
 
 		public string ExtractDefaultCertificateInfo()
 		{
-			string info = "";
+			StringBuilder info = new StringBuilder();
 			
 			if (DefaultCertificate.IsNull())
 			{
-				return info;
+				return info.ToString();
 			}
 
 			info.AddLine(@"Версия: V" + DefaultCertificate.Version);
@@ -51,7 +52,7 @@ namespace com.aldalin.brasalor.CryptoCore.Helpers
 			info.AddLine(@"Использование ключа: " + X509CertificateKeyUsageToString(DefaultCertificate.ExtractKeyUsages()));
 			info.AddLine(@"Список точек отзыва CRL: " + X509CertificateDistributionPointsToString());
 
-			return info;
+			return info.ToString();
 		}
 
 		private string X509CertificateDistributionPointsToString()

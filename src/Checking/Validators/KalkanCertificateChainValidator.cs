@@ -7,7 +7,7 @@ namespace com.aldalin.brasalor.CryptoCore.Checking.Validators
 {
 	public class KalkanCertificateChainValidator : CertificateChainValidator
 	{
-		private CertificateValidationResult validationResult;
+		protected CertificateValidationResult validationResult;
 
 		public override void Validate(X509Certificate2 certificate, DateTime dateTimeContext)
 		{

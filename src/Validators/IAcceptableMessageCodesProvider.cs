@@ -1,0 +1,7 @@
+namespace com.aldalin.brasalor.CryptoCore.Validators
+{
+	public interface IAcceptableMessageCodesProvider
+	{
+		int[] GetAcceptableCodes();
+	}
+}
