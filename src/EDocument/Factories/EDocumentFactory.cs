@@ -9,7 +9,7 @@ namespace com.aldalin.brasalor.CryptoCore.EDocument.Factories
 		private readonly XmlSerializationHelper<EDocumentPrototype> prototypeSerializer;
 		private readonly ICryptoProvider cryptoProvider;
 
-		public EDocumentFactory()
+		private EDocumentFactory()
 		{
 			prototypeSerializer = new XmlSerializationHelper<EDocumentPrototype>();
 		}
