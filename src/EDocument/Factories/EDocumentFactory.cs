@@ -21,9 +21,9 @@ namespace com.aldalin.brasalor.CryptoCore.EDocument.Factories
 
 		public string Create(EDocumentPrototype eDocumentPrototype)
 		{
-			EDocumentPrototype sigingPrototype = eDocumentPrototype.SetSigningDateTime(DateTime.Now);
+			EDocumentPrototype signingPrototype = eDocumentPrototype.SetSigningDateTime(DateTime.Now);
 			
-			string prototypeXml = prototypeSerializer.Serialize(sigingPrototype);
+			string prototypeXml = prototypeSerializer.Serialize(signingPrototype);
 
 			return cryptoProvider.SignXml(prototypeXml);
 		}
