@@ -23,7 +23,7 @@ namespace com.aldalin.brasalor.CryptoCore.Helpers
 
 		readonly Dictionary<string, string> chainEngineStatuses = new Dictionary<string, string>();
 
-		private static readonly string[] ExecusionSteps = new[]
+		private static readonly string[] ExecutionSteps = new[]
 		{
 			CheckCertificateAndTime,
 			PreapareCheckingCertificate,
@@ -47,14 +47,14 @@ namespace com.aldalin.brasalor.CryptoCore.Helpers
 
 			foreach (string executionLine in logLines)
 			{
-				foreach (string executionStep in ExecusionSteps)
+				foreach (string executionStep in ExecutionSteps)
 				{
-					int executionStepFound = executionLine.IndexOf(executionStep, StringComparison.OrdinalIgnoreCase);
+					int executionStepIndex = executionLine.IndexOf(executionStep, StringComparison.OrdinalIgnoreCase);
 
-					if (executionStepFound <= -1)
+					if (executionStepIndex <= -1)
 						continue;
 
-					string validationStatus = executionLine.Substring(executionStepFound + executionStep.Length);
+					string validationStatus = executionLine.Substring(executionStepIndex + executionStep.Length);
 					validationStatus = validationStatus.TrimStart(new[]{' ', '-'}).Replace("\r", "").Replace("\n", "");
 
 					chainEngineStatuses[executionStep] = validationStatus;
