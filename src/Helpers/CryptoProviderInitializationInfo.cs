@@ -23,7 +23,7 @@ namespace com.aldalin.brasalor.CryptoCore.Helpers
 
 		public CryptoProviderInitializationInfo(CryptoParameters parameters)
 		{
-			DefaultCertificate = (new CryptoProvider().Init(parameters)).ExportDefaultCertificate();
+			DefaultCertificate = new CryptoProvider().Init(parameters).ExportDefaultCertificate();
 		}
 
 		public CryptoProviderInitializationInfo(X509Certificate2 x509Certificate)
